@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Menu {
+	/// <summary>
+	/// Treats a touch as a tap only when it ends on this texture less than a tenth of the screen
+	/// height from where it began, so swipes over the button do not fire it.
+	/// </summary>
+	public class ButtonScroll : MonoBehaviour
+	{
+		private Vector2 touchPosition = Vector2.zero;
+		private float swipeLimit = Screen.height * 0.1f;
+
+		protected virtual void DoTouch() {
+		}
+
+		void Update () {
+			if(Input.touchCount > 0){
+				if(guiTexture.HitTest(Input.GetTouch(0).position)){
+					switch(Input.GetTouch(0).phase){
+					case TouchPhase.Ended :
+						// touchPosition keeps the last Began position on this texture; if the
+						// touch began elsewhere, an old position is compared.
+						if(Vector2.Distance(Input.GetTouch(0).position, touchPosition)<swipeLimit) {
+							DoTouch ();
+						}
+						break;
+					case TouchPhase.Began :
+						touchPosition = Input.GetTouch(0).position;
+						break;
+					}
+				}
+			}
+		}
+	}
+} // end of namespace

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace Menu {
+	/// <summary>
+	/// List of 30 ranking rows, opened from the record screen and returning to it.
+	/// </summary>
+	public class MenuRecordRanking : MenuScroll {
+		public Transform btnRankingBase;
+		private Transform[] buttons;
+		/******************************************************************************/
+		private void Start () {
+			previosShow = "ShowRecord";
+			btnCount = 30;
+			btnHeight = 0.16f;
+			btnMargin = 0.02f;
+			// 30 rows of 0.16 plus 0.02 margin give a height of 5.4.
+			scrollHeight = (btnHeight + btnMargin) * 30f ;
+			btnZ = 2.0f;
+			GenerateButtons();
+			SetButtonSize();
+		}
+		/******************************************************************************/
+		private void GenerateButtons() {
+			buttons = new Transform[btnCount];
+			for(int i = 0; i < btnCount ; i++){
+				buttons[i] = Instantiate( btnRankingBase , new Vector3(0.75f , i * (btnHeight + btnMargin),btnZ), Quaternion.identity) as Transform;
+				buttons[i].parent = scroll;
+				buttons[i].position = new Vector3(0.75f ,i * (btnHeight + btnMargin) ,btnZ);
+			}
+			InitScroll (0.1f);
+		}
+		/******************************************************************************/
+		private void UpdateRecords(Ranking.Ranking r) {
+			for(int i = 0; i < btnCount ; i++){
+				// Row i shows entry 30 - i, so indices 30 down to 1 are read and each ranking list
+				// needs at least 31 entries.
+				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(30 - i,r.score[30-i] , r.userName[30-i],r.userId[30-i]);
+			}
+		}
+	}
+} // end of namespace
