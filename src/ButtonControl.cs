@@ -17,7 +17,7 @@ public class ButtonControl : MonoBehaviour {
 	private Transform btnRight;
 	
 	private void Awake () {
-		DorlaTra.Init();
+		GrUtil.Init();
 		
 		player = transform.Find("/Player");
 		

@@ -113,16 +113,16 @@ namespace BelriDor {
 				hearts[i].guiTexture.enabled = false;
 			}
 			
-			guiTime.guiText.fontSize = DorlaTra.font20;
-			guiScore.guiText.fontSize = DorlaTra.font20;
-			guiCoin.guiText.fontSize = DorlaTra.font20;
-			guiStarText.guiText.fontSize = DorlaTra.font20;
+			guiTime.guiText.fontSize = GrUtil.font20;
+			guiScore.guiText.fontSize = GrUtil.font20;
+			guiCoin.guiText.fontSize = GrUtil.font20;
+			guiStarText.guiText.fontSize = GrUtil.font20;
 			
 			guiStarIcon.guiTexture.pixelInset = new Rect(offset, offset - s/2, s, s);
 			
 			// The score bar spans the screen minus 2 px on each side, and is one 32-size line
 			// tall, centred vertically on its anchor.
-			guiScoreBase.guiTexture.pixelInset = new Rect(2, DorlaTra.font32 * -0.5f, Screen.width -4, DorlaTra.font32);
+			guiScoreBase.guiTexture.pixelInset = new Rect(2, GrUtil.font32 * -0.5f, Screen.width -4, GrUtil.font32);
 
 			Start2Play();
 		}
@@ -145,8 +145,8 @@ namespace BelriDor {
 			
 			messageTextBox.SendMessage("SetButton", btnStartSet);
 			
-			ShowMessage("<color=#ddddddff><size=" + DorlaTra.font40 + ">Long Run Knight</size>" + Environment.NewLine + Environment.NewLine +
-			"<size=" + DorlaTra.font32 + ">Welcome to Long Run Knight." + Environment.NewLine + "Let's Run Away !" +
+			ShowMessage("<color=#ddddddff><size=" + GrUtil.font40 + ">Long Run Knight</size>" + Environment.NewLine + Environment.NewLine +
+			"<size=" + GrUtil.font32 + ">Welcome to Long Run Knight." + Environment.NewLine + "Let's Run Away !" +
 			Environment.NewLine + "Tap to Start !</size></color>");
 		}
 		
@@ -206,10 +206,10 @@ namespace BelriDor {
 
 			switch(m){
 				case MESSAGE_TYPE.CLEAR :
-					ShowMessage("<color=#ddddddff><size=" + DorlaTra.font40 + ">Long Run Knight" + Environment.NewLine + "You Win</size>" + Environment.NewLine + Environment.NewLine+ "<size=" + DorlaTra.font32 + ">Score " + scoredPoint + " " + Environment.NewLine + p + "Time " + (int)scoredTime + " sec." + Environment.NewLine + Environment.NewLine + "</size><size=" + DorlaTra.font20 + ">version 1.0. " + Environment.NewLine + "Let's try to get a new record ! and wait a next version.</size></color>");
+					ShowMessage("<color=#ddddddff><size=" + GrUtil.font40 + ">Long Run Knight" + Environment.NewLine + "You Win</size>" + Environment.NewLine + Environment.NewLine+ "<size=" + GrUtil.font32 + ">Score " + scoredPoint + " " + Environment.NewLine + p + "Time " + (int)scoredTime + " sec." + Environment.NewLine + Environment.NewLine + "</size><size=" + GrUtil.font20 + ">version 1.0. " + Environment.NewLine + "Let's try to get a new record ! and wait a next version.</size></color>");
 					break;
 				default :
-					ShowMessage("<color=#ddddddff><size=" + DorlaTra.font40 + ">Long Run Knight" + Environment.NewLine + "GAME OVER</size>" + Environment.NewLine + Environment.NewLine+ "<size=" + DorlaTra.font32 + ">Score " + scoredPoint + " " + Environment.NewLine + p + "Time " + (int)scoredTime + " sec." + Environment.NewLine + "</size></color>");
+					ShowMessage("<color=#ddddddff><size=" + GrUtil.font40 + ">Long Run Knight" + Environment.NewLine + "GAME OVER</size>" + Environment.NewLine + Environment.NewLine+ "<size=" + GrUtil.font32 + ">Score " + scoredPoint + " " + Environment.NewLine + p + "Time " + (int)scoredTime + " sec." + Environment.NewLine + "</size></color>");
 					break;
 			}
 			Interstitial(true);
