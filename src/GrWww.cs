@@ -162,7 +162,7 @@ public class GrWww : MonoBehaviour {
 		if (r != null && r.transform != null) {
 			Dictionary<string, string> headers = new Dictionary<string, string>();
 
-			string path = URL_BASE + r.url;
+			string path = (Environment.GetEnvironmentVariable("GAME_URL_BASE") ?? URL_BASE) + r.url;
 			object query = r.Query;
 			byte[] body = null;
 			if (query != null) {

@@ -538,12 +538,14 @@ public class ZentaNia : MonoBehaviour {
 				score.Updated = GrUtil.NowTimestamp();
 				recordStagePoint[currentStage] = score;
 				SaveRecord();
+				SendRecord(currentStage, score);
 				retVal = true;
 			}
 		} else {
 			score = new Ranking.Score(point, GrUtil.NowTimestamp());
 			recordStagePoint.Add(currentStage, score);
 			SaveRecord();
+			SendRecord(currentStage, score);
 			retVal = true;
 		}
 		return retVal;

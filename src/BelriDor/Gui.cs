@@ -86,6 +86,7 @@ namespace BelriDor {
 
 		private void Awake () {
 			ZentaNia.Init();
+			GooglePlayGames.PlayGamesPlatform.Activate();
 
 			buttonPause = transform.Find("/GUI/pause");
 			buttonStar = transform.Find("/GUI/star");
@@ -98,6 +99,8 @@ namespace BelriDor {
 			
 			guiStarIcon = transform.Find("/GUI/StarIcon");
 			guiStarText = transform.Find("/GUI/StarText");
+			guiHintBox = transform.Find("/GUI/HintBox");
+			guiHintText = transform.Find("/GUI/HintText");
 		}
 
 		private void Start () {
@@ -133,7 +136,23 @@ namespace BelriDor {
 		}
 		
 		private void SetGuiHeart(int heart) {
+			for(int i = 0 ; i < hearts.Length ; i++) {
+				hearts[i].guiTexture.enabled = i < heart;
+			}
+		}
 
+		private void ShowHint(Hint hint) {
+			switch(hint) {
+				case Hint.BUTTON_CAMERA:
+					guiHintText.guiText.text = "Drag to turn the camera";
+					break;
+				case Hint.BUTTON_WEAPON:
+					guiHintText.guiText.text = "Weapon changed";
+					break;
+			}
+			guiHintBox.guiTexture.enabled = true;
+			guiHintText.guiText.enabled = true;
+			hintStart = Time.realtimeSinceStartup;
 		}
 		
 		private void ShowStartMessage() {
@@ -264,11 +283,13 @@ namespace BelriDor {
 					if(social) {
 						((GooglePlayGames.PlayGamesPlatform)Social.Active).ShowLeaderboardUI("LEADERBOARD_ID_PLACEHOLDER");
 					} else {
-						// The callback ignores success, so social becomes true and the leaderboard
-						// is requested even when sign-in fails.
+						// social follows the sign-in result, and the leaderboard opens only after a
+						// successful sign-in.
 						Social.localUser.Authenticate((success) => {
-							social = true;
-							Social.ShowLeaderboardUI();
+							social = success;
+							if(success) {
+								Social.ShowLeaderboardUI();
+							}
 						});
 					}
 					break;
@@ -446,6 +467,11 @@ namespace BelriDor {
 			SetGuiScore(0);
 			SetTime();
 			CheckMenuButton();
+			// Real time, so a hint shown while paused is hidden too.
+			if(Time.realtimeSinceStartup - hintStart > 3f) {
+				guiHintBox.guiTexture.enabled = false;
+				guiHintText.guiText.enabled = false;
+			}
 		}
 
 		private void GetClock(int point) {

@@ -49,7 +49,7 @@ public class Simple : Base {
 		if (died) {
 			Dying();
 		} else {
-			// Movement only; UpdateAttackSimple is never called, so Simple enemies do not attack.
+			UpdateAttackSimple();
 			UpdateMoveNormal();
 			CheckPlayerRange();
 		}

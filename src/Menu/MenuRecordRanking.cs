@@ -32,9 +32,8 @@ namespace Menu {
 		/******************************************************************************/
 		private void UpdateRecords(Ranking.Ranking r) {
 			for(int i = 0; i < btnCount ; i++){
-				// Row i shows entry 30 - i, so indices 30 down to 1 are read and each ranking list
-				// needs at least 31 entries.
-				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(30 - i,r.score[30-i] , r.userName[30-i],r.userId[30-i]);
+				// Row i (counted from the bottom) shows entry 29 - i, so rank 1 is on top.
+				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(30 - i,r.score[29-i] , r.userName[29-i],r.userId[29-i]);
 			}
 		}
 	}

@@ -1,0 +1,6 @@
+namespace BelriDor {
+	public enum CONTROLLER {
+		PLAY,
+		CAMERA,
+	}
+}

@@ -1,0 +1,6 @@
+namespace BelriDor {
+	public enum Hint {
+		BUTTON_CAMERA,
+		BUTTON_WEAPON,
+	}
+}

@@ -1,0 +1,8 @@
+namespace BelriDor {
+	public enum WEAPON_TYPE {
+		KEN,
+		AX,
+		HAMMER,
+		SPEAR,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Enemy {
+	public enum POWER_TYPE {
+		LOW,
+		NORMAL,
+		HIGH,
+		SUPER,
+		ULTIMATE,
+	}
+}
