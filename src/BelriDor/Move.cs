@@ -4,15 +4,16 @@ namespace BelriDor {
 	/// <summary>
 	/// The knight. /Player (tag "Player") carries CharacterController, Gui (before Move), Move and
 	/// AudioSource; children "ken" (with Ken), "ax", "hammer", "spear", each a trigger BoxCollider
-	/// tagged "SWORD"; every AudioClip field set, enemyClips one per ENEMY_CLIP.
+	/// tagged "SWORD"; every AudioClip field set, enemyClips one per ENEMY_CLIP. A BlockSide or
+	/// BlockDown carries the solid collider stood on.
 	/// </summary>
 	public class Move : MonoBehaviour {
 		public static CONTROLLER controller = CONTROLLER.PLAY;
 		public static float speed = 10f;
 
-		private const float GRAVITY = 30f;
-		private const float JUMP = 12f;
-		private const float SIDE_STEP = 2f;
+		private const float GRAVITY = 25f;
+		private const float JUMP = 15f;
+		private const float SIDE_STEP = 3f;
 		private static readonly string[] WEAPONS = {"ken", "ax", "hammer", "spear"};
 		private static readonly Vector3 SWING = new Vector3(0, 0, 3);
 
@@ -40,6 +41,8 @@ namespace BelriDor {
 		private float hurtTime = -10f;
 		private float vy;
 		private float sideMove;
+		private int sideSteps;
+		private float sideTime = -10f;
 		private float sideSign = 1;
 		private float groundY;
 		private Vector3 platform = Vector3.zero;
@@ -182,7 +185,16 @@ namespace BelriDor {
 			if (controller == CONTROLLER.CAMERA) {
 				return;
 			}
-			sideMove += step * SIDE_STEP * sideSign;
+			// Calls at most 0.1 s apart one way make one step of the largest count, so a drag (1, then
+			// 2 every frame) steps twice.
+			if (Time.time - sideTime > 0.1f || step * sideSteps < 0) {
+				sideSteps = 0;
+			}
+			sideTime = Time.time;
+			if (Mathf.Abs(step) > Mathf.Abs(sideSteps)) {
+				sideMove += (step - sideSteps) * SIDE_STEP * sideSign;
+				sideSteps = step;
+			}
 		}
 
 		private void MoveCameraAngle() {
