@@ -93,6 +93,7 @@ public class Shinigami : Base {
 		} else {
 			UpdateAttackShinigami();
 			UpdateMoveNormal();
+			CheckPlayerRange();
 		}
 		// Runs after moving so the scythe follows the hand bone in the same frame.
 		SetKen();

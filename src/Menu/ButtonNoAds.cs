@@ -20,7 +20,7 @@ namespace Menu {
 		}
 		/******************************************************************************/
 		protected override void DoTouch () {
-			transform.Find("/MenuShop").SendMessage("BuyItem", "com.garrivo.runknight.1001_no_ads");
+			transform.Find("/MenuShop").SendMessage("BuyItem", Payment.PaymentAssets.NO_ADS);
 		}
 	}
 } // end of namespace

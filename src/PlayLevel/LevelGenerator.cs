@@ -26,7 +26,7 @@ public class LevelGenerator : MonoBehaviour {
 		foreach (string line in text.text.Split('\n')) {
 			PatternData data = new PatternData(line.TrimEnd('\r'));
 			if (data.level != stage) continue;
-			if (data.type <= PATTERN.Gap) taken.Add(data.start);
+			if (data.type >= PATTERN.Block && data.type <= PATTERN.Gap) taken.Add(data.start);
 			foreach (BlockPatternItem item in Items(data)) Create(item);
 		}
 		for (int i = 0; i < count; i++) {
@@ -38,7 +38,8 @@ public class LevelGenerator : MonoBehaviour {
 	public static List<BlockPatternItem> Items(PatternData data)
 	{
 		List<BlockPatternItem> items = new List<BlockPatternItem>();
-		string prefab = PREFABS[(int)data.type];
+		// An unknown type (a malformed line) gives nothing.
+		string prefab = (uint)data.type < PREFABS.Length ? PREFABS[(int)data.type] : null;
 		if (prefab == null) return items;
 		// Items float 1 above the ground; blocks and enemies stand on it.
 		float y = (data.type >= PATTERN.Coin && data.type <= PATTERN.Weapon) ? 1 : 0;

@@ -97,9 +97,12 @@ namespace Soomla.Store {
 		public static void StopIabServiceInBg() {
 		}
 
+		// Only a paid purchase has something to restore; unpaid, no answer comes.
 		public static void RestoreTransactions() {
-			restored = true;
-			StoreEvents.OnRestoreTransactionsFinished(true);
+			restored = StoreInventory.paid.Count > 0;
+			if (restored) {
+				StoreEvents.OnRestoreTransactionsFinished(true);
+			}
 		}
 
 		public static bool TransactionsAlreadyRestored() {
