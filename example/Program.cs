@@ -94,12 +94,12 @@ public static class Host {
 	}
 
 	static Vector2 Centre(GameObject g) {
-		Vector3 p = g.transform.position;
-		Rect r = g.guiTexture ? g.guiTexture.pixelInset : new Rect(0, 0, 0, 0);
-		if (g.guiText && !g.guiTexture) {
-			r = new Rect(g.guiText.pixelOffset.x, g.guiText.pixelOffset.y, 0, 0);
+		if (g.guiTexture) {
+			return g.guiTexture.GetScreenRect().center;
 		}
-		return new Vector2(p.x * Screen.width + r.x + r.width / 2, p.y * Screen.height + r.y + r.height / 2);
+		Vector3 p = g.transform.position;
+		Vector2 o = g.guiText ? g.guiText.pixelOffset : Vector2.zero;
+		return new Vector2(p.x * Screen.width + o.x, p.y * Screen.height + o.y);
 	}
 
 	// Prints what the main camera shows: texts, then the textures one may tap, then what OnGUI drew.

@@ -21,9 +21,9 @@ namespace BelriDor {
 				} else if (touch.phase == TouchPhase.Ended) {
 					held = false;
 				} else if (held && touch.phase == TouchPhase.Moved) {
-					Rect r = guiTexture.pixelInset;
-					float x = touch.position.x - (transform.position.x * Screen.width + r.x + r.width / 2);
-					float y = touch.position.y - (transform.position.y * Screen.height + r.y + r.height / 2);
+					Rect r = guiTexture.GetScreenRect();
+					float x = touch.position.x - r.center.x;
+					float y = touch.position.y - r.center.y;
 					buttonCamera.SendMessage("JoystickCameraEventHandler", new Vector3(Mathf.Clamp(x * 2 / r.width, -1, 1), Mathf.Clamp(y * 2 / r.height, -1, 1), 0));
 				}
 			}

@@ -66,9 +66,13 @@ namespace UnityEngine {
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-		public bool HitTest(Vector3 screenPosition) {
+		// The object's viewport position times the screen size, plus pixelInset.
+		public Rect GetScreenRect() {
 			Vector3 p = transform.position;
-			return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height).Contains(screenPosition);
+			return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height);
+		}
+		public bool HitTest(Vector3 screenPosition) {
+			return GetScreenRect().Contains(screenPosition);
 		}
 	}
 }
