@@ -34,6 +34,9 @@ public class EndTests {
 			Assert.Contains("Text \"Drag to turn the camera\"", p.Screen());
 			p.Do("wait 3.5");
 			Assert.DoesNotContain("Drag to turn", p.Screen());
+			Fall(p);
+			p.Do("tap /Message/button0", "wait 0.5");
+			Assert.Contains("Text \"Time 00:00\"", p.Screen());
 		}
 	}
 

@@ -54,6 +54,13 @@ public class MenuTests {
 			p.Do("wait 0.5");
 			Assert.Equal("trans", Application.loadedLevelName);
 			Assert.Contains("Tap to Start", p.Screen());
+			// After a run the menu's time runs again: the lock shakes back.
+			p.Do("tap /Message/button0");
+			GameObject.Find("/Player").transform.position += new Vector3(50, 0, 0);
+			p.Do("wait 2", "tap /Message/button3", "wait 1", "tap /MainMenu/Stage");
+			Tap(p, "Text \"Locked Stage");
+			p.Do("wait 0.6");
+			Assert.DoesNotContain("[lock2]", p.Screen());
 		}
 	}
 
@@ -96,6 +103,10 @@ public class MenuTests {
 			Assert.Contains("/MenuRecordRanking/ButtonPrevious", p.Screen());
 			Assert.Contains("Text \"30.   0\"", p.Screen());
 			Assert.Contains("<color=#4444aaff>1.   97531</color>", Texts());
+			for (int i = 0; i < 10; i++) {
+				p.Do("drag /MenuRecordRanking/background 0 -600", "wait 0.5");
+			}
+			Assert.Contains("Text \"1.   97531\" at", p.Screen());
 			Assert.False(p.Logged("Exception"));
 			p.Do("tap /MenuRecordRanking/ButtonPrevious");
 			Assert.Contains("/MenuRecord/ButtonPrevious", p.Screen());

@@ -414,7 +414,8 @@ namespace BelriDor {
 
 		private void SetTime() {
 			if(scoredTime == 0f) {
-				PrintTime(Time.time - startTime);
+				// The clock reads 00:00 until play sets startTime.
+				PrintTime(startTime == 0f ? 0f : Time.time - startTime);
 			}
 		}
 		

@@ -25,6 +25,8 @@ namespace Menu {
 			menuShop = transform.Find("/MenuShop");
 			GrUtil.Init ();
 			ZentaNia.Init ();
+			// A run left for the menu is paused; the menu's scrolling and Invoke run on scaled time.
+			Time.timeScale = 1.0f;
 		}
 		/******************************************************************************/
 		private void Start () {

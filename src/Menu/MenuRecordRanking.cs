@@ -17,6 +17,9 @@ namespace Menu {
 			scrollHeight = (btnHeight + btnMargin) * 30f ;
 			btnZ = 2.0f;
 			GenerateButtons();
+			// The rows stand (btnHeight + btnMargin) apart; MenuScroll stops the list after btnCount
+			// rows of btnHeight, so btnHeight counts the margin from here on.
+			btnHeight += btnMargin;
 			SetButtonSize();
 		}
 		/******************************************************************************/
