@@ -14,8 +14,7 @@ public static class Host {
 
 	public static void Main(string[] args) {
 		Register();
-		Engine.Load(args.Length > 0 ? args[0] : "menu");
-		Engine.Run(0.5f);
+		Start(args.Length > 0 ? args[0] : "menu");
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit") {
 			Command(line);
@@ -28,6 +27,16 @@ public static class Host {
 		Screen.height = 1280;
 		Engine.Scene("menu", BuildMenu);
 		Engine.Scene("trans", BuildRun);
+	}
+
+	/// <summary>Opens the first scene; a run opened directly gets stage 1 as the stage list sets it.</summary>
+	public static void Start(string scene) {
+		if (scene == "trans") {
+			ZentaNia.Init();
+			ZentaNia.StartStage(1, 1);
+		}
+		Engine.Load(scene);
+		Engine.Run(0.5f);
 	}
 
 	public static void Command(string line) {

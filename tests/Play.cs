@@ -29,13 +29,7 @@ public class Play : IDisposable {
 		Zero(typeof(ButtonPause));
 		Zero(typeof(BelriDor.Gui));
 		Host.Register();
-		if (scene == "trans") {
-			// As the stage list does before it loads the run.
-			ZentaNia.Init();
-			ZentaNia.StartStage(1, 1);
-		}
-		Engine.Load(scene);
-		Engine.Run(0.5f);
+		Host.Start(scene);
 	}
 
 	/// <summary>The game's saved state is read again from disk, as after the program is started again.</summary>

@@ -20,7 +20,7 @@ namespace Server
 
 		public static void Main(string[] args)
 		{
-			new GameServer().Start(args.Length > 0 ? args[0] : "http://127.0.0.1:8080/lostknight/");
+			new GameServer().Start(args.Length > 0 ? args[0] : "http://127.0.0.1:8080/game/");
 			Thread.Sleep(Timeout.Infinite);
 		}
 
