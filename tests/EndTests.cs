@@ -12,7 +12,7 @@ public class EndTests {
 	}
 
 	// Ends the run by a fall off the side of the course.
-	static void Fall(Play p, float dz = 0) {
+	internal static void Fall(Play p, float dz = 0) {
 		Knight.position += new Vector3(50, 0, dz);
 		p.Do("wait 2");
 	}

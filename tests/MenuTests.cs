@@ -56,8 +56,8 @@ public class MenuTests {
 			Assert.Contains("Tap to Start", p.Screen());
 			// After a run the menu's time runs again: the lock shakes back.
 			p.Do("tap /Message/button0");
-			GameObject.Find("/Player").transform.position += new Vector3(50, 0, 0);
-			p.Do("wait 2", "tap /Message/button3", "wait 1", "tap /MainMenu/Stage");
+			EndTests.Fall(p);
+			p.Do("tap /Message/button3", "wait 1", "tap /MainMenu/Stage");
 			Tap(p, "Text \"Locked Stage");
 			p.Do("wait 0.6");
 			Assert.DoesNotContain("[lock2]", p.Screen());
