@@ -357,7 +357,7 @@ public static class Host {
 		GameObject box = Tex("Box", message, L_MESSAGE, 0.5f, 0.5f, 0, 0);
 		MyGui.MessageBox messageBox = Add<MyGui.MessageBox>(box);
 		GUIText messageText = Label("Text", message, L_MESSAGE, 0.5f, 0.75f, "");
-		string[] labels = {"", "ranking", "share", "menu"};
+		string[] labels = {"", "ranking", "menu", "share"};
 		messageBox.buttons = new Transform[4];
 		for (int i = 0; i < 4; i++) {
 			GameObject b = Tex("button" + i, message, L_MESSAGE, i % 2 == 0 ? 0.3f : 0.7f, i < 2 ? 0.35f : 0.14f, 0, 0);

@@ -79,7 +79,7 @@ public class DataTests {
 				Assert.Null(Sent(server.records));
 				Assert.False(p.Logged("Exception"));
 				Environment.SetEnvironmentVariable("GAME_URL_BASE", url);
-				p.Do("tap /Message/button3", "wait 1", "tap /MainMenu/Shop", "wait 1");
+				p.Do("tap /Message/button2", "wait 1", "tap /MainMenu/Shop", "wait 1");
 				Soomla.Store.SoomlaStore.PayForTest(true);
 				p.Do("tap /ButtonNoAds/ShopButton", "wait 1");
 				Assert.Equal(Payment.PaymentAssets.GetIds().Single(), Sent(server.purchases)["id"]);

@@ -130,7 +130,8 @@ public class EndTests {
 			Assert.Contains("You Win /  / Score " + score + "  / Best " + score + " New ! / Time 2 sec.", p.Screen());
 			Assert.True(p.Logged("Achievement ACHIEVEMENT_ID_PLACEHOLDER_1 "));
 			Assert.True(p.Logged("Score " + score + " reported to LEADERBOARD_ID_PLACEHOLDER"));
-			p.Do("tap /Message/button3", "wait 1");
+			Assert.Contains("/Message/button2/Image [menu]", p.Screen());
+			p.Do("tap /Message/button2", "wait 1");
 			Assert.Equal("menu", Application.loadedLevelName);
 			Assert.Contains("Text \"Menu\"", p.Screen());
 			lock (server) {
@@ -163,7 +164,7 @@ public class EndTests {
 			p.Do("tap /Message/button0", "wait 1");
 			Fall(p);
 			string title = Regex.Match(p.Screen(), "Text \"([^/\n]+) / GAME OVER").Groups[1].Value;
-			p.Do("tap /Message/button2", "wait 0.2");
+			p.Do("tap /Message/button3", "wait 0.2");
 			string shot = Application.persistentDataPath + "/screenShot.png";
 			Assert.True(File.Exists(shot));
 			Assert.Contains(p.log, l => l.StartsWith("Share \"" + title) && l.Contains("\" https://play.google.com/store/apps/details?id=") && l.EndsWith(" image " + shot + " (exists)"));
@@ -194,7 +195,7 @@ public class EndTests {
 				Fall(p);
 				Assert.Equal(run < 2 ? 0 : 1, p.log.Count(l => l == "Ad interstitial shown"));
 				if (run == 2) {
-					p.Do("tap /Message/button3", "wait 0.5", "tap /MainMenu/Shop");
+					p.Do("tap /Message/button2", "wait 0.5", "tap /MainMenu/Shop");
 					Soomla.Store.SoomlaStore.PayForTest(true);
 					p.Do("tap /ButtonNoAds/ShopButton", "tap /MenuShop/ButtonPrevious", "tap /MainMenu/Stage");
 					paid = p.log.Count;

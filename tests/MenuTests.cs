@@ -57,7 +57,7 @@ public class MenuTests {
 			// After a run the menu's time runs again: the lock shakes back.
 			p.Do("tap /Message/button0");
 			EndTests.Fall(p);
-			p.Do("tap /Message/button3", "wait 1", "tap /MainMenu/Stage");
+			p.Do("tap /Message/button2", "wait 1", "tap /MainMenu/Stage");
 			Tap(p, "Text \"Locked Stage");
 			p.Do("wait 0.6");
 			Assert.DoesNotContain("[lock2]", p.Screen());

@@ -208,8 +208,8 @@ namespace BelriDor {
 			
 			messageTypes[0] = MESSAGE_TYPE.END;
 			messageTypes[1] = MESSAGE_TYPE.LEADERBORAD;
-			messageTypes[2] = MESSAGE_TYPE.SHARE;
-			messageTypes[3] = MESSAGE_TYPE.MENU;
+			messageTypes[2] = MESSAGE_TYPE.MENU;
+			messageTypes[3] = MESSAGE_TYPE.SHARE;
 
 			// Both clear and game over go through this path, so a cleared stage is recorded
 			// through ZentaNia.Lose as well.
