@@ -59,6 +59,7 @@ public class ButtonKen : MonoBehaviour { // 武器攻撃ボタン Ken
 	/// </summary>
 	void ChangeWeapon(BelriDor.WEAPON_TYPE w){ // 宝箱(HaveWeaponScript)等から武器を受け取ったら適応させる
 		weaponNow = w;
+		guiTexture.color = colorDef;	// 武器を得たらボタンの色を戻す
 		ZentaNia.SetWeapon (weaponNow);	// 変更した武器を記録しておく
 		SetTexture (weaponNow);	// 画像変更を適応する
 		player.SendMessage("ChangeWeapon");	// プレイヤーにも画像変更を適応する
