@@ -15,11 +15,13 @@ namespace Menu {
 
 		void Update () {
 			if(Input.touchCount > 0){
+				// A touch that begins off this texture clears the start point, so it never ends as a tap.
+				if(Input.GetTouch(0).phase == TouchPhase.Began) touchPosition = new Vector2(float.NaN, float.NaN);
 				if(guiTexture.HitTest(Input.GetTouch(0).position)){
 					switch(Input.GetTouch(0).phase){
 					case TouchPhase.Ended :
-						// touchPosition keeps the last Began position on this texture; if the
-						// touch began elsewhere, an old position is compared.
+						// touchPosition is this touch's Began position on this texture, or NaN, which
+						// no distance is below.
 						if(Vector2.Distance(Input.GetTouch(0).position, touchPosition)<swipeLimit) {
 							DoTouch ();
 						}
