@@ -373,7 +373,7 @@ public class ZentaNia : MonoBehaviour {
 				{ STAGE_MAX_SUB, 1},
 				
 				
-				{ "r", (int)RESULT_TYPE.NONE },
+				{ RESULT, (int)RESULT_TYPE.NONE },
 				{ RESULT_STAGE, 1 },
 				{ RESULT_STAGE_SUB, 1 },
 				{ RESULT_POINT, 0 },

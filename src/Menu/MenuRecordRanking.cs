@@ -14,7 +14,7 @@ namespace Menu {
 			btnHeight = 0.16f;
 			btnMargin = 0.02f;
 			// 30 rows of 0.16 plus 0.02 margin give a height of 5.4.
-			scrollHeight = (btnHeight + btnMargin) * 30f ;
+			scrollHeight = (btnHeight + btnMargin) * btnCount ;
 			btnZ = 2.0f;
 			GenerateButtons();
 			// The rows stand (btnHeight + btnMargin) apart; MenuScroll stops the list after btnCount
@@ -36,7 +36,7 @@ namespace Menu {
 		private void UpdateRecords(Ranking.Ranking r) {
 			for(int i = 0; i < btnCount ; i++){
 				// Row i (counted from the bottom) shows entry 29 - i, so rank 1 is on top.
-				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(30 - i,r.score[29-i] , r.userName[29-i],r.userId[29-i]);
+				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(btnCount - i,r.score[btnCount-1-i] , r.userName[btnCount-1-i],r.userId[btnCount-1-i]);
 			}
 		}
 	}

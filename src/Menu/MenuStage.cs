@@ -26,7 +26,7 @@ public class MenuStage : MenuScroll {
 		}
 		// Scrolls so the list starts four stages before the saved s_id. For example, s_id 10 gives
 		// s = 6 and an offset of 0.1 - 1.2 = -1.1. Values under 4 clamp to 0.
-		int s = ZentaNia.Get<int>("s_id")-4;
+		int s = ZentaNia.Get<int>(ZentaNia.STAGE_MAX_ID)-4;
 		if(s<0) s=0;
 		InitScroll(0.1f-0.2f*s);
 	}

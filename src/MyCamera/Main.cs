@@ -37,7 +37,7 @@ public class Main : MonoBehaviour {
 		int sky_no = 1;
 		
 		// Only the sky number is picked here; so and col are built but never applied.
-		switch (ZentaNia.Get<int>("s_cur") % 3) {
+		switch (ZentaNia.Get<int>(ZentaNia.STAGE_CURRENT) % 3) {
 		case 0:
 			sky_no = 4;
 			break;
