@@ -63,7 +63,7 @@ public class ButtonCamera : MonoBehaviour { // カメラボタン（カメラ切
 	void Update () {
 		// Unlike the play buttons this ignores pause and the enable flag.
 		for (int i = 0; Input.touchCount > i; i ++) {
-			if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+			if(guiTexture.HitTest(Input.GetTouch(i).position)){
 				switch (Input.GetTouch(i).phase){
 				case TouchPhase.Began: // 3種類のパターンでcameraControllerを有効にする
 					StartCameraControl();	// タッチ開始とともに制御開始

@@ -33,8 +33,8 @@ public class ButtonControl : MonoBehaviour {
 		
 		// The icon is a square a tenth of the screen width, centred on its anchor: on a 720 px
 		// wide screen s = 72 and the inset starts at -36.
-		s = Screen.width * (float)0.1;
-		offset = s * (float)-0.5;
+		s = Screen.width * 0.1f;
+		offset = s * -0.5f;
 		guiTexture.pixelInset = new Rect(offset, offset, s, s);
 		
 		// The saved layout must be read before SetTexture, which picks the texture and button

@@ -30,7 +30,7 @@ public class ButtonJump : MonoBehaviour { // ジャンプボタン
 		// No input while paused or while player buttons are disabled.
 		if( ButtonPause.pausing || !BelriDor.Gui.enablePlayerButton ){ return; }
 		for (i = 0; Input.touchCount > i; i ++) {
-			if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+			if(guiTexture.HitTest(Input.GetTouch(i).position)){
 				if(Input.GetTouch(i).phase==TouchPhase.Began){
 					player.SendMessage ("PushJump");
 				}

@@ -70,7 +70,7 @@ public class ButtonKen : MonoBehaviour { // 武器攻撃ボタン Ken
 		for (int i = 0; Input.touchCount > i; i ++) {
 			// Only a new touch attacks; holding does not repeat.
 			if(Input.GetTouch (i).phase == TouchPhase.Began){
-				if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+				if(guiTexture.HitTest(Input.GetTouch(i).position)){
 					player.SendMessage ("Attack",1);
 				}
 			}

@@ -61,7 +61,7 @@ public class ButtonPause : MonoBehaviour { // ポーズボタン
 		if( !waitAd && BelriDor.Gui.enablePlayerButton ){
 			for (int i = 0; Input.touchCount > i; i ++) {
 				if(Input.GetTouch (i).phase == TouchPhase.Began){
-					if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+					if(guiTexture.HitTest(Input.GetTouch(i).position)){
 						if( stat == 0 ){ // ポーズ中ならプレイに移行する
 							Play ();
 						} else { // 実行中なら広告表示をしてからポーズする

@@ -29,7 +29,7 @@ public class ButtonSide : MonoBehaviour { // 左右移動ボタン
 	void Update () {
 		if( ButtonPause.pausing || !BelriDor.Gui.enablePlayerButton ){ return; }
 		for (i = 0; Input.touchCount>i; i++) {
-			if (guiTexture.HitTest ((Vector3)Input.GetTouch (i).position)) {
+			if (guiTexture.HitTest (Input.GetTouch (i).position)) {
 				switch (Input.GetTouch (i).phase) {
 				case TouchPhase.Began: // タップ開始
 					player.SendMessage ("MoveSide", witch);

@@ -23,7 +23,7 @@ public class ButtonSliding : MonoBehaviour { // スライディングボタン
 	void Update () {
 		if( ButtonPause.pausing || !BelriDor.Gui.enablePlayerButton ){ return; }
 		for (i = 0; Input.touchCount > i; i ++) {
-			if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+			if(guiTexture.HitTest(Input.GetTouch(i).position)){
 				if(Input.GetTouch(i).phase==TouchPhase.Began
 				   || Input.GetTouch(i).phase==TouchPhase.Moved){
 					player.SendMessage ("PushSliding");

@@ -46,7 +46,7 @@ public class ButtonSound : MonoBehaviour { // 音ボタン
 		// Works during pause, unlike the play buttons.
 		for (int i = 0; Input.touchCount > i; i ++) {
 			if(Input.GetTouch (i).phase == TouchPhase.Began){
-				if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+				if(guiTexture.HitTest(Input.GetTouch(i).position)){
 					Sound ();
 				}
 			}

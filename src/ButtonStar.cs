@@ -43,7 +43,7 @@ public class ButtonStar : MonoBehaviour { // 星を使う為のボタン
 			for (i = 0; Input.touchCount > i; i ++) {
 				// Fires on Ended rather than Began, so the finger must be lifted over the button.
 				if(Input.GetTouch(i).phase == TouchPhase.Ended){
-					if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)) {
+					if(guiTexture.HitTest(Input.GetTouch(i).position)) {
 						player.SendMessage ("UseStar");
 					}
 				}

@@ -85,7 +85,7 @@ public class ButtonWeapon : MonoBehaviour {
 		if( !change || ButtonPause.pausing || !BelriDor.Gui.enablePlayerButton ){ return; } // 武器切替が不可能なイベント中(例えば武器を切替している間)は操作不能
 		for (i = 0; Input.touchCount > i; i ++) {
 			if(Input.GetTouch(i).phase == TouchPhase.Began){
-				if(guiTexture.HitTest((Vector3)Input.GetTouch(i).position)){
+				if(guiTexture.HitTest(Input.GetTouch(i).position)){
 					ChangeWeapon();
 				}
 			}

@@ -72,7 +72,7 @@ public class GrWwwRequest{
 			return false;//no cach
 		}
 		if (GrUtil.NowTimestamp() - GrUtil.ConvertToUnixTimestamp(GrSerializer.GetLastWriteTimeUtc(md5str, PATH_BASE)) < cacheTime){
-			response = (GrWwwResponse)GrSerializer.Load<GrWwwResponse>(md5str, PATH_BASE, encrypt);
+			response = GrSerializer.Load<GrWwwResponse>(md5str, PATH_BASE, encrypt);
 			return true;//valid cache
 		}
 		return false;//time out

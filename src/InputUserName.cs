@@ -43,7 +43,7 @@ public class InputUserName : MonoBehaviour
 			soundText = "OFF";
 		}
 		back.guiTexture.color = new Color (0.1f, 0.1f, 0.1f, 0.1f);
-		back.guiTexture.pixelInset = new Rect (-0.5f * Screen.width, -0.5f * Screen.height, (float)Screen.width, (float)Screen.height);
+		back.guiTexture.pixelInset = new Rect (-0.5f * Screen.width, -0.5f * Screen.height, Screen.width, Screen.height);
 	}
 	/******************************************************************************/
 	private void LoadForm(){

@@ -564,6 +564,6 @@ public class ZentaNia : MonoBehaviour {
 	}
 	
 	private static object Load<T>(string prefKey){
-		return (T)GrSerializer.Load<T>(prefKey, ORG_PATH, true);
+		return GrSerializer.Load<T>(prefKey, ORG_PATH, true);
 	}
 }

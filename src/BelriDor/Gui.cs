@@ -107,10 +107,10 @@ namespace BelriDor {
 			float s;
 			float offset;
 			
-			s = Screen.width * (float)0.03;
+			s = Screen.width * 0.03f;
 			// The star icon is s = 3% of screen width; on a 720 px wide screen s = 21.6 and the
 			// offset is about -0.32.
-			offset = s * (float)-0.015;
+			offset = s * -0.015f;
 			
 			for(int i = 0 ; i < 5 ; i++) {
 				hearts[i].guiTexture.enabled = false;
@@ -348,7 +348,7 @@ namespace BelriDor {
 			paymentBase.SendMessage("ShowAds");
 			HideButtons();
 			// A value of 0 pauses and 1 resumes; HideMessage sends the reverse.
-			SendMessage("Pause", (float)0);
+			SendMessage("Pause", 0f);
 
 			messageTextBox.guiTexture.enabled = true;
 			messageText.guiText.enabled = true;
@@ -359,7 +359,7 @@ namespace BelriDor {
 			messageTextBox.guiTexture.enabled = false;
 			messageText.guiText.enabled = false;
 			ShowButtons();
-			SendMessage("Pause", (float)1);
+			SendMessage("Pause", 1f);
 		}
 		
 		private void HideButtons() {

@@ -20,7 +20,7 @@ namespace Menu {
 			goText.guiText.pixelOffset = new Vector2(0,-0.1f * Screen.height);
 			goText.guiText.fontSize = GrUtil.font40;
 			goBar.guiText.fontSize = GrUtil.font40;
-			guiTexture.pixelInset = new Rect(-0.5f * Screen.width, -0.5f * Screen.height, (float)Screen.width,(float)Screen.height);
+			guiTexture.pixelInset = new Rect(-0.5f * Screen.width, -0.5f * Screen.height, Screen.width, Screen.height);
 		}
 		/******************************************************************************/
 		private void SetLoadingMessage(string msg){

@@ -44,7 +44,7 @@ namespace Menu {
 			scrollDown = transform.FindChild("ScrollDown");
 			btnPrevious = transform.FindChild("ButtonPrevious");
 			background = transform.FindChild("background");
-			background.guiTexture.pixelInset = new Rect(-0.25f * Screen.width, -0.5f * Screen.height, 0.5f * Screen.width,(float)Screen.height);
+			background.guiTexture.pixelInset = new Rect(-0.25f * Screen.width, -0.5f * Screen.height, 0.5f * Screen.width, Screen.height);
 		}
 		/******************************************************************************/
 		void Start () {

@@ -108,7 +108,7 @@ namespace MyGui {
 			if(touch.x != 0 && enabledButton){
 				int length = buttons.Length;
 				for(int i=0;i<length;i++){
-					if(buttons[i].guiTexture.HitTest((Vector3)touch)){
+					if(buttons[i].guiTexture.HitTest(touch)){
 						// Every button under the tap is reported, so overlapping buttons send more
 						// than one index.
 						player.gameObject.SendMessage("TapButton",i);
