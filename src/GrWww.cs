@@ -104,7 +104,6 @@ public class GrWwwRequest{
 			if (responseCallback != null && transform != null){
 				transform.SendMessage(responseCallback, response);
 			}
-		}else{
 		}
 	}
 }
@@ -150,9 +149,7 @@ public class GrWww : MonoBehaviour {
 		if (q == null){
 			q = new Queue<GrWwwRequest>();
 		}
-		if (r == null){
-			
-		}else{
+		if (r != null){
 			q.Enqueue(r);
 		}
 	}

@@ -55,7 +55,6 @@ public class InputUserName : MonoBehaviour
 		if (textBoxStyle == null) {
 			textBoxStyle = new GUIStyle(GUI.skin.textField);
 			textBoxStyle.fontSize= GrUtil.font32;
-			float size = 0.02f * Screen.height;
 			textBoxStyle.alignment = TextAnchor.MiddleLeft;
 			
 			textStyle= new GUIStyle(GUI.skin.label);

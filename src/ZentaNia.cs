@@ -118,7 +118,6 @@ public class ZentaNia : MonoBehaviour {
 		if (!settingData.ContainsKey(CAMERA_ANGLE)){
 			settingData.Add(CAMERA_ANGLE, 1);	
 			SaveSetting();
-		}else{
 		}
 		return settingData[CAMERA_ANGLE];
 	}
@@ -407,7 +406,6 @@ public class ZentaNia : MonoBehaviour {
 		foreach (var inSetting in defaultPlayer.Keys){
 			if (!player.ContainsKey(inSetting)){
 				player[inSetting] = defaultPlayer[inSetting];
-			}else{
 			}
 		}
 	}
@@ -456,8 +454,7 @@ public class ZentaNia : MonoBehaviour {
 	}
 	public static string GetOriginIdForPublic(){
 		if (originMd5 == null){
-			string temp = GrSerializer.GetMD5String(originId);
-			originMd5 = temp.Substring(0, 16);
+			originMd5 = GrSerializer.GetMD5String(originId).Substring(0, 16);
 		}
 		return originMd5;
 	}

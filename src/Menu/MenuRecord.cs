@@ -32,8 +32,7 @@ namespace Menu {
 			}
 			// Scrolls so the last played stage shows near the top, e.g. s_id 7 gives chstage 3 and
 			// an offset of 0.1 - 0.6 = -0.5; stages below 5 keep the top position.
-			int csid = ZentaNia.Get<int> (ZentaNia.STAGE_MAX_ID);
-			int chstage = csid - 4;
+			int chstage = ZentaNia.Get<int> (ZentaNia.STAGE_MAX_ID) - 4;
 			if (chstage < 0) {
 				chstage = 0;
 			}
