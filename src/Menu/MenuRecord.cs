@@ -13,7 +13,7 @@ namespace Menu {
 		private  Dictionary<int, Ranking.Ranking> rankingData = new  Dictionary<int, Ranking.Ranking>() ;
 		/******************************************************************************/
 		private void Start () {
-			btnCount = 20;
+			btnCount = ZentaNia.STAGE_MAX;
 			btnHeight = 0.2f;
 			btnMargin = 0.05f;
 			scrollHeight = 3.3f ;//20ボタン

@@ -6,7 +6,7 @@ public class MenuStage : MenuScroll {
 	Transform[] buttons;
 
 	void Start () {
-		btnCount = 20;
+		btnCount = ZentaNia.STAGE_MAX;
 		btnHeight = 0.2f;
 		btnMargin = 0.05f;
 		scrollHeight = 3.3f;
