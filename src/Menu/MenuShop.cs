@@ -52,7 +52,7 @@ public class MenuShop:MonoBehaviour{
 		CheckNoAds ();
 	}
 	void CheckNoAds(){
-		boughtNoAds = StoreInventory.NonConsumableItemExists(Payment.PaymentAssets.NO_ADS);
+		boughtNoAds = StoreInventory.NonConsumableItemExists("com.garrivo.runknight.1001_no_ads");
 		if(boughtNoAds){
 			buttonNoAds.SendMessage("SetText","No Ads"+System.Environment.NewLine+"<color=#4444aaff>"+
 			                        		   GrUtil.SelectMessage(new string[]{"Purchased","<size="+descSize+">購入済</size>"})+"</color>");
