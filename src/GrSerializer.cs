@@ -13,16 +13,20 @@ public static class GrSerializer {
 	private static byte[] publicIV;
 	public static string HexIV;
 
+	private static string FilePath(string key, string path){
+		return Application.persistentDataPath + "/" + path + key;
+	}
+
 	public static void CheckPath(string path){
 		Directory.CreateDirectory(Application.persistentDataPath + "/" + path);
 	}
 
 	public static bool ExistsFile(string key, string path){
-		return File.Exists(Application.persistentDataPath + "/" + path + key);
+		return File.Exists(FilePath(key, path));
 	}
 
 	public static DateTime GetLastWriteTimeUtc(string key, string path){
-		return File.GetLastWriteTimeUtc(Application.persistentDataPath + "/" + path + key);
+		return File.GetLastWriteTimeUtc(FilePath(key, path));
 	}
 
 	public static void Save(string key, string path, object obj, bool encrypt){
@@ -33,14 +37,14 @@ public static class GrSerializer {
 		if (encrypt){
 			data = Crypt(data, Encoding.ASCII.GetBytes(FILE_KEY), Encoding.ASCII.GetBytes(FILE_IV), true);
 		}
-		File.WriteAllBytes(Application.persistentDataPath + "/" + path + key, data);
+		File.WriteAllBytes(FilePath(key, path), data);
 	}
 
 	public static T Load<T>(string key, string path, bool encrypt){
 		if (!ExistsFile(key, path)){
 			return default(T);
 		}
-		byte[] data = File.ReadAllBytes(Application.persistentDataPath + "/" + path + key);
+		byte[] data = File.ReadAllBytes(FilePath(key, path));
 		if (encrypt){
 			data = Crypt(data, Encoding.ASCII.GetBytes(FILE_KEY), Encoding.ASCII.GetBytes(FILE_IV), false);
 		}
