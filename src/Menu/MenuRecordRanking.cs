@@ -35,7 +35,7 @@ namespace Menu {
 		/******************************************************************************/
 		private void UpdateRecords(Ranking.Ranking r) {
 			for(int i = 0; i < btnCount ; i++){
-				// Row i (counted from the bottom) shows entry 29 - i, so rank 1 is on top.
+				// Row i (counted from the bottom) shows entry btnCount - 1 - i, so rank 1 is on top.
 				buttons[i].GetComponent<ButtonRecordRanking>().SetRanking(btnCount - i,r.score[btnCount-1-i] , r.userName[btnCount-1-i],r.userId[btnCount-1-i]);
 			}
 		}
